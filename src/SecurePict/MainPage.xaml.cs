@@ -16,7 +16,6 @@ using Microsoft.Phone.Tasks;
 using System.Xml.Linq;
 using System.Net.NetworkInformation;
 using Telerik.Windows.Controls;
-using PhotoChooser;
 
 namespace SecurePict {
     public partial class MainPage : PhoneApplicationPage {

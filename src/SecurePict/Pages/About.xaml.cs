@@ -4,7 +4,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Tasks;
-using mtiks.Phone.Controls;
 
 namespace SecurePict.Pages
 {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using SecurePict;
-using mtiks.Phone.Controls;
 
 namespace SecurePict.Pages
 {

@@ -6,8 +6,6 @@ using Telerik.Windows.Controls;
 using System.IO.IsolatedStorage;
 using System.Windows.Input;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using SecurePict.classes;
 using System.Windows.Navigation;
