@@ -25,6 +25,20 @@ namespace SecurePict.Tests
             return new Phone(() => Answers.Count > 0 ? Answers.Dequeue() : null, Output);
         }
 
+        protected Phone StartUnlocked()
+        {
+            var phone = Start();
+            Enter(phone, "a", "b", "c");
+            Enter(phone, "a", "b", "c");
+            return phone;
+        }
+
+        protected static void Enter(Phone phone, params string[] cells)
+        {
+            phone.Swipe(cells);
+            phone.Tap("_Ok");
+        }
+
         protected string Do(Action step)
         {
             Output.GetStringBuilder().Clear();
