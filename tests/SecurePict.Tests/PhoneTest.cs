@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.IsolatedStorage;
 using PhoneHost;
+using StbImageWriteSharp;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -37,6 +38,23 @@ namespace SecurePict.Tests
         {
             phone.Swipe(cells);
             phone.Tap("_Ok");
+        }
+
+        protected static void AddAlbum(Phone phone, string name)
+        {
+            phone.Click("add");
+            phone.Type("SearchField", name);
+        }
+
+        protected static string Picture(int width, int height, bool jpeg = false)
+        {
+            var path = Path.Combine(Path.GetTempPath(), $"{width}x{height}." + (jpeg ? "jpg" : "png"));
+            using var file = File.Create(path);
+            if (jpeg)
+                new ImageWriter().WriteJpg(new byte[width * height * 4], width, height, ColorComponents.RedGreenBlueAlpha, file, 90);
+            else
+                new ImageWriter().WritePng(new byte[width * height * 4], width, height, ColorComponents.RedGreenBlueAlpha, file);
+            return path;
         }
 
         protected string Do(Action step)
