@@ -124,7 +124,7 @@ namespace PhoneHost
             else if (file != null && !File.Exists(file))
                 output.WriteLine($"no file {file}");
             else
-                Return(file == null ? new PhotoResult { TaskResult = TaskResult.Cancel } : new PhotoResult { TaskResult = TaskResult.OK, ChosenPhoto = File.OpenRead(file) });
+                Return(file == null ? new PhotoResult { TaskResult = TaskResult.Cancel } : new PhotoResult { TaskResult = TaskResult.OK, ChosenPhoto = new MemoryStream(File.ReadAllBytes(file)) });
         }
 
         public void Rotate(string orientation)
