@@ -50,22 +50,21 @@ namespace Microsoft.Phone.Controls
         public EventHandler<NavigationFailedEventArgs> NavigationFailed;
         public PhoneApplicationPage Page => Content as PhoneApplicationPage;
 
-        public bool Navigate(Uri source)
+        public void Navigate(Uri source)
         {
             var parts = source.OriginalString.Split('?', 2);
             var assembly = Application.Current.GetType().Assembly;
             var xml = Xaml.Read(assembly, parts[0].TrimStart('/'));
             if (xml == null)
             {
-                NavigationFailed?.Invoke(this, new NavigationFailedEventArgs(source));
-                return false;
+                NavigationFailed?.Invoke(this, new NavigationFailedEventArgs());
+                return;
             }
             var page = (PhoneApplicationPage)Activator.CreateInstance(assembly.GetType((string)xml.Attribute(Xaml.X + "Class")));
             page.NavigationService = new NavigationService(this);
             page.NavigationContext = new NavigationContext(parts.Length > 1 ? parts[1] : "");
             if (Page != null) backStack.Push(Page);
-            Show(page, source);
-            return true;
+            Show(page);
         }
 
         public bool BackKeyPress()
@@ -74,19 +73,19 @@ namespace Microsoft.Phone.Controls
             Page.OnBackKeyPress(e);
             if (e.Cancel) return true;
             if (backStack.Count == 0) return false;
-            Show(backStack.Pop(), null);
+            Show(backStack.Pop());
             return true;
         }
 
-        public void Reactivate() => Page.OnNavigatedTo(new NavigationEventArgs(Page, null));
+        public void Reactivate() => Page.OnNavigatedTo(new NavigationEventArgs(Page));
 
-        private void Show(PhoneApplicationPage page, Uri uri)
+        private void Show(PhoneApplicationPage page)
         {
             Page?.Unloaded?.Invoke(Page, new RoutedEventArgs());
             Content = page;
             page.Loaded?.Invoke(page, new RoutedEventArgs());
-            page.OnNavigatedTo(new NavigationEventArgs(page, uri));
-            Navigated?.Invoke(this, new NavigationEventArgs(page, uri));
+            page.OnNavigatedTo(new NavigationEventArgs(page));
+            Navigated?.Invoke(this, new NavigationEventArgs(page));
         }
     }
 

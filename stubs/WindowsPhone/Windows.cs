@@ -209,17 +209,11 @@ namespace System.Windows.Navigation
 {
     public class NavigationEventArgs : EventArgs
     {
-        public NavigationEventArgs(object content, Uri uri) { Content = content; Uri = uri; }
+        public NavigationEventArgs(object content) { Content = content; }
         public object Content { get; }
-        public Uri Uri { get; }
     }
 
-    public class NavigationFailedEventArgs : EventArgs
-    {
-        public NavigationFailedEventArgs(Uri uri) { Uri = uri; }
-        public Uri Uri { get; }
-        public bool Handled { get; set; }
-    }
+    public class NavigationFailedEventArgs : EventArgs { }
 
     public class NavigationService
     {
