@@ -78,12 +78,14 @@ namespace System.Windows.Controls
             get => itemsSource;
             set
             {
+                if (itemsSource is INotifyCollectionChanged old) old.CollectionChanged -= Changed;
                 itemsSource = value;
-                if (value is INotifyCollectionChanged c)
-                    c.CollectionChanged += (s, e) => { if (s == itemsSource) Fill(); };
+                if (value is INotifyCollectionChanged c) c.CollectionChanged += Changed;
                 Fill();
             }
         }
+
+        private void Changed(object sender, NotifyCollectionChangedEventArgs e) => Fill();
 
         private void Fill() => Items = itemsSource?.Cast<object>().Select(item => ItemTemplate.Create(this, item)).ToList() ?? new();
     }
