@@ -124,7 +124,7 @@ namespace PhoneHost
             else if (file != null && !File.Exists(file))
                 output.WriteLine($"no file {file}");
             else
-                Return(file == null ? new PhotoResult { TaskResult = TaskResult.Cancel } : new PhotoResult { TaskResult = TaskResult.OK, ChosenPhoto = new MemoryStream(File.ReadAllBytes(file)) });
+                Return(file == null ? null : new PhotoResult { TaskResult = TaskResult.OK, ChosenPhoto = new MemoryStream(File.ReadAllBytes(file)) });
         }
 
         public void Rotate(string orientation)
@@ -143,7 +143,7 @@ namespace PhoneHost
         public void Back()
         {
             if (away)
-                Return(new PhotoResult { TaskResult = TaskResult.Cancel });
+                Return(null);
             else if (!Closed)
                 Step(() =>
                 {
@@ -161,7 +161,7 @@ namespace PhoneHost
         public void Resume()
         {
             if (away)
-                Return(new PhotoResult { TaskResult = TaskResult.Cancel });
+                Return(null);
             else
                 output.WriteLine("the app is already in front");
         }
@@ -190,7 +190,7 @@ namespace PhoneHost
             away = false;
             Service.Activated?.Invoke(Service, new ActivatedEventArgs());
             Frame.Reactivate();
-            (task as ChooserBase<PhotoResult>)?.Completed?.Invoke(task, result);
+            (task as ChooserBase<PhotoResult>)?.Completed?.Invoke(task, result ?? new PhotoResult { TaskResult = TaskResult.Cancel });
         });
 
         private void Step(Action input)
