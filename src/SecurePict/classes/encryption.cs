@@ -18,14 +18,14 @@ namespace SecurePict.classes
                     myAes.Key = EncodingKey.GetBytes(16);//derive key and vi
                     myAes.IV = myAes.Key;
 
-                    using (MemoryStream CryptSteram = new MemoryStream()) {//declare new cryptostream
-                        using (CryptoStream DecryptStream = new CryptoStream(CryptSteram, myAes.CreateEncryptor(), CryptoStreamMode.Write)) {
+                    using (MemoryStream CryptStream = new MemoryStream()) {//declare new cryptostream
+                        using (CryptoStream EncryptStream = new CryptoStream(CryptStream, myAes.CreateEncryptor(), CryptoStreamMode.Write)) {
                             byte[] toEncrypt = Encoding.UTF8.GetBytes(Str);//turn the text into a byte array
 
-                            DecryptStream.Write(toEncrypt, 0, toEncrypt.Length);
-                            DecryptStream.FlushFinalBlock();
+                            EncryptStream.Write(toEncrypt, 0, toEncrypt.Length);
+                            EncryptStream.FlushFinalBlock();
                         }
-                        return Convert.ToBase64String(CryptSteram.ToArray());//returns the string
+                        return Convert.ToBase64String(CryptStream.ToArray());//returns the string
                     }
                 }
             }
@@ -41,14 +41,14 @@ namespace SecurePict.classes
                     myAes.Key = DecodingKey.GetBytes(16);//derive key and vi
                     myAes.IV = myAes.Key;
 
-                    using (MemoryStream CryptSteram = new MemoryStream()) {
-                        using (CryptoStream EncryptStream = new CryptoStream(CryptSteram, myAes.CreateDecryptor(), CryptoStreamMode.Write)) {
-                            byte[] toEncrypt = Convert.FromBase64String(Str);//turn the encrypted text into a byte array
-                            EncryptStream.Write(toEncrypt, 0, toEncrypt.Length);
-                            EncryptStream.Flush();
+                    using (MemoryStream CryptStream = new MemoryStream()) {
+                        using (CryptoStream DecryptStream = new CryptoStream(CryptStream, myAes.CreateDecryptor(), CryptoStreamMode.Write)) {
+                            byte[] toDecrypt = Convert.FromBase64String(Str);//turn the encrypted text into a byte array
+                            DecryptStream.Write(toDecrypt, 0, toDecrypt.Length);
+                            DecryptStream.Flush();
                         }
 
-                        byte[] tmpDecrypt = CryptSteram.ToArray();//turn the stream into an array
+                        byte[] tmpDecrypt = CryptStream.ToArray();//turn the stream into an array
                         return Encoding.UTF8.GetString(tmpDecrypt, 0, tmpDecrypt.Length);//return the decrypted text
                     }
                 }
