@@ -55,11 +55,11 @@ namespace SecurePict {
 
             using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication()) {
                 if (Albums.Count == 0 && store.DirectoryExists("albums")) {
-                    string[] CountAlbums = store.GetDirectoryNames("albums/*");                        
-                    if (CountAlbums.Count() > 0) {
+                    string[] AlbumNames = store.GetDirectoryNames("albums/*");                        
+                    if (AlbumNames.Count() > 0) {
                         _NoAlbumsFound.Visibility = Visibility.Collapsed;
                     }
-                    foreach (string AlbumName in CountAlbums) {
+                    foreach (string AlbumName in AlbumNames) {
                         MyFolder AlbumFolder = new MyFolder();
                         AlbumFolder.FolderName = AlbumName;
                         Albums.Add(AlbumFolder);
@@ -118,12 +118,12 @@ namespace SecurePict {
         }
 
         public void RemoveFile(MyFolder Dir) {
-            using (IsolatedStorageFile store1 = IsolatedStorageFile.GetUserStoreForApplication()) {
-                string[] CountAlbums = store1.GetFileNames("albums/" + Dir.FolderName + "/*");
-                foreach (string PhotoName in CountAlbums) {
-                    store1.DeleteFile("albums/" + Dir.FolderName + "/" + PhotoName);
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication()) {
+                string[] PhotoNames = store.GetFileNames("albums/" + Dir.FolderName + "/*");
+                foreach (string PhotoName in PhotoNames) {
+                    store.DeleteFile("albums/" + Dir.FolderName + "/" + PhotoName);
                 }
-                store1.DeleteDirectory("albums/" + Dir.FolderName);
+                store.DeleteDirectory("albums/" + Dir.FolderName);
             }
             Albums.Remove(Dir);
         }
