@@ -121,10 +121,10 @@ namespace SecurePict
 
         private void a_MouseEnter(object sender, MouseEventArgs e)
         {
-            Storyboard boardd = (Storyboard)Resources["Presses"];
-            boardd.Stop();
+            Storyboard board = (Storyboard)Resources["Presses"];
+            board.Stop();
 
-            ColorAnimationUsingKeyFrames frame = boardd.Children[0] as ColorAnimationUsingKeyFrames;
+            ColorAnimationUsingKeyFrames frame = board.Children[0] as ColorAnimationUsingKeyFrames;
             Storyboard.SetTargetName(frame, ((Border)sender).Name); //nowa nazwa
 
             Presses.Begin();
@@ -143,10 +143,10 @@ namespace SecurePict
             _EnterPWD.Text = "Enter current pattern";
             PasswordEntered = string.Empty;
 
-            Storyboard boardd = (Storyboard)Resources["Presses"];
-            boardd.Stop();
+            Storyboard board = (Storyboard)Resources["Presses"];
+            board.Stop();
 
-            ColorAnimationUsingKeyFrames frame = boardd.Children[0] as ColorAnimationUsingKeyFrames;
+            ColorAnimationUsingKeyFrames frame = board.Children[0] as ColorAnimationUsingKeyFrames;
             Storyboard.SetTargetName(frame, ((Border)sender).Name); //nowa nazwa
             Presses.Begin();
         }
@@ -167,10 +167,10 @@ namespace SecurePict
             }
             resetting = false;
 
-            Storyboard boardd = (Storyboard)Resources["Presses"];
-            boardd.Stop();
+            Storyboard board = (Storyboard)Resources["Presses"];
+            board.Stop();
 
-            ColorAnimationUsingKeyFrames frame = boardd.Children[0] as ColorAnimationUsingKeyFrames;
+            ColorAnimationUsingKeyFrames frame = board.Children[0] as ColorAnimationUsingKeyFrames;
             Storyboard.SetTargetName(frame, ((Border)sender).Name); //nowa nazwa
 
             Presses.Begin();
@@ -194,10 +194,10 @@ namespace SecurePict
 
         private void a_MouseEnter_1(object sender, MouseEventArgs e)
         {
-            Storyboard boardd = (Storyboard)Resources["Presses"];
-            boardd.Stop();
+            Storyboard board = (Storyboard)Resources["Presses"];
+            board.Stop();
 
-            ColorAnimationUsingKeyFrames frame = boardd.Children[0] as ColorAnimationUsingKeyFrames;
+            ColorAnimationUsingKeyFrames frame = board.Children[0] as ColorAnimationUsingKeyFrames;
             Storyboard.SetTargetName(frame, ((Border)sender).Name); //nowa nazwa
 
             Presses.Begin();
