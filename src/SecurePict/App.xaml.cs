@@ -116,10 +116,10 @@ namespace SecurePict
                     e.Handled = true;
                 }
                 else if (e.ExceptionObject.StackTrace != null) {
-                    MessageShow.PostDebugIssue(e.ExceptionObject.Message.ToString(), e.ExceptionObject.StackTrace.ToString());
+                    MessageShow.PostDebugIssue(e.ExceptionObject.Message, e.ExceptionObject.StackTrace);
                 }
                 else {
-                    MessageShow.PostDebugIssue(e.ExceptionObject.Message.ToString(), "Stack trace is null");
+                    MessageShow.PostDebugIssue(e.ExceptionObject.Message, "Stack trace is null");
                 }
                 e.Handled = true;
             }

@@ -53,7 +53,7 @@ namespace SecurePict.Pages
                 ((App)App.Current).activePage = this;
 
 
-                var AB = (ApplicationBar)((App)App.Current).activePage.ApplicationBar;
+                var AB = ((App)App.Current).activePage.ApplicationBar;
                 AB.IsVisible = false;
 
                 _PasswordPad.resettostart();
@@ -90,8 +90,6 @@ namespace SecurePict.Pages
         {
             if (e.TaskResult == TaskResult.OK)
             {
-                BinaryReader br = new BinaryReader(e.ChosenPhoto);
-
                 using (IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication())
                 {
                     string NewImageName = Guid.NewGuid().ToString();
@@ -170,8 +168,7 @@ namespace SecurePict.Pages
 
         private void TakePhoto_Click(object sender, EventArgs e)
         {
-            CameraCaptureTask cameraCaptureTask;
-            cameraCaptureTask = new CameraCaptureTask();
+            CameraCaptureTask cameraCaptureTask = new CameraCaptureTask();
             cameraCaptureTask.Completed += new EventHandler<PhotoResult>(Camera_Completed);
             cameraCaptureTask.Show();
             ((App)App.Current).IsReturning = true;

@@ -66,7 +66,7 @@ namespace SecurePict.Pages {
 
             if (URIs.Count == 0) {
                 slideView.ItemsSource = Store.AllImages;
-                slideView.SelectedItem = Store.AllImages[int.Parse(NavigationContext.QueryString["id"].ToString())];
+                slideView.SelectedItem = Store.AllImages[int.Parse(NavigationContext.QueryString["id"])];
             }
         }
     }

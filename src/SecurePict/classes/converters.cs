@@ -27,7 +27,6 @@ namespace SecurePict {
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
-            string tmp = value.ToString();
             BitmapImage tmpImage = new BitmapImage(new Uri("source", UriKind.RelativeOrAbsolute));
             return tmpImage;
         }

@@ -104,7 +104,7 @@ namespace SecurePict
 
                 try
                 {
-                    var AB = (ApplicationBar)((App)App.Current).activePage.ApplicationBar;
+                    var AB = ((App)App.Current).activePage.ApplicationBar;
                     AB.IsVisible = true;
                 }
                 catch
