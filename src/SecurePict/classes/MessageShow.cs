@@ -18,7 +18,7 @@ namespace SecurePict
                     EmailComposeTask emailComposeTask = new EmailComposeTask();
 
                     emailComposeTask.To = "support@photovault.example";
-                    emailComposeTask.Subject = string.Format("{0} - Secure Pics bug report - {1}", "1.0.0.0", errortitle);
+                    emailComposeTask.Subject = string.Format("{0} - Secure Pics bug report - {1}", classes.AppData.AppVersion, errortitle);
                     emailComposeTask.Body = textmessage;
 
                     emailComposeTask.Show();
